@@ -140,9 +140,9 @@ namespace zenbeno
             return dt;
         }
 
-        internal static Components.Document.Cab GetIndividualDocumentToManualIntegrate(int id)
+        internal static Components.Document.DocumentHeader GetIndividualDocumentToManualIntegrate(int id)
         {
-            Components.Document.Cab document = new Components.Document.Cab();
+            Components.Document.DocumentHeader document = new Components.Document.DocumentHeader();
 
             using (SqlConnection conn = new SqlConnection(SystemInfo.CybeZo_SQL_Database_ConnectionString))
             {
@@ -243,9 +243,9 @@ namespace zenbeno
             return listArticles;
         }
 
-        public static List<Components.Document.Cab> GetDocumentsToIntegrate()
+        public static List<Components.Document.DocumentHeader> GetDocumentsToIntegrate()
         {
-            List<Components.Document.Cab> listDocuments = new List<Components.Document.Cab>();
+            List<Components.Document.DocumentHeader> listDocuments = new List<Components.Document.DocumentHeader>();
 
             using (SqlConnection conn = new SqlConnection(SystemInfo.CybeZo_SQL_Database_ConnectionString))
             {
@@ -259,7 +259,7 @@ namespace zenbeno
                 {
                     while (reader.Read())
                     {
-                        Components.Document.Cab document = new Components.Document.Cab();
+                        Components.Document.DocumentHeader document = new Components.Document.DocumentHeader();
                         document.Id = reader.GetValue<int>("intId");
                         document.TypeDoc = reader.GetValue<string>("strTipoDoc");
                         // The series comes from configuration, not from the row, just as for
@@ -283,9 +283,9 @@ namespace zenbeno
             return listDocuments;
         }
 
-        public static List<Components.Document.Lin> GetLinesToIntegrate(int id)
+        public static List<Components.Document.DocumentLine> GetLinesToIntegrate(int id)
         {
-            List<Components.Document.Lin> listDocumentsLines = new List<Components.Document.Lin>();
+            List<Components.Document.DocumentLine> listDocumentsLines = new List<Components.Document.DocumentLine>();
 
             using (SqlConnection conn = new SqlConnection(SystemInfo.CybeZo_SQL_Database_ConnectionString))
             {
@@ -302,7 +302,7 @@ namespace zenbeno
                     {
                         // Lines carry no header id. The caller has to keep the pairing with the
                         // header it passed in.
-                        Components.Document.Lin documentLine = new Components.Document.Lin();
+                        Components.Document.DocumentLine documentLine = new Components.Document.DocumentLine();
                         documentLine.Article = reader.GetValue<string>("strCodArtigo");
                         documentLine.Quantity = reader.GetValue<double>("fltQuantidade");
                         documentLine.Warehouse = reader.GetValue<string>("strArmazem");
