@@ -35,7 +35,7 @@ namespace zenbeno.Tests
 
             Assert.Equal(0, Execute("SELECT COUNT(*) FROM Erp_Integracao_Artigos WHERE intId = @p0", good));
             Assert.Equal(1, Execute("SELECT intTentativas FROM Erp_Integracao_Artigos WHERE intId = @p0", bad));
-            Assert.Equal(bad, Database.GetIndividualArticleToManualIntegrate(bad).Id);
+            Assert.Equal(bad, Database.GetArticlesToManualIntegrate().Rows[0]["intId"]);
             Assert.Contains("Integration of article " + bad + " () failed: The article has no code.", (string)window.dgvLog.Rows[0].Cells[2].Value);
             string mails = NewMails();
             Assert.Contains("To: ops@localhost, qa@localhost", mails);
@@ -53,6 +53,7 @@ namespace zenbeno.Tests
             Assert.Equal(0, Execute("SELECT COUNT(*) FROM Erp_Integracao_Lin WHERE intIdCab = @p0", good));
             Assert.Equal("GT 2026/1", Execute("SELECT strNumDocERP FROM Erp_Integracao_Log WHERE intIdOrigem = @p0", good));
             Assert.Equal(1, Execute("SELECT intTentativas FROM Erp_Integracao_Cab WHERE intId = @p0", bad));
+            Assert.Equal(bad, Database.GetDocumentsToManualIntegrate().Rows[0]["intId"]);
             Assert.Equal("[ERROR]", window.dgvLog.Rows[0].Cells[1].Value);
             Assert.Contains("Subject: Integration error: document " + bad + " (OF-BAD)", NewMails());
         }
