@@ -14,7 +14,7 @@ SCHEMA = os.path.join(os.path.dirname(os.path.abspath(__file__)), '..', 'src', '
 PROCEDURES = {}
 EPOCH = datetime.datetime(1900, 1, 1)
 COLLATION = b'\x09\x04\xd0\x00\x34'
-PACKET = 4096  # never more than the smallest packet size a client may ask for
+PACKET = 4096  # the packet size before LOGIN7 asks for another
 
 
 class Params(dict):
@@ -192,7 +192,8 @@ class Handler(socketserver.BaseRequestHandler):
         return data
 
     def send(self, payload):
-        chunks = [payload[i:i + PACKET - 8] for i in range(0, len(payload), PACKET - 8)]
+        size = getattr(self, 'packet', PACKET) - 8
+        chunks = [payload[i:i + size] for i in range(0, len(payload), size)]
         for i, chunk in enumerate(chunks):
             last = 1 if i == len(chunks) - 1 else 0
             self.request.sendall(struct.pack('>BBHHBB', 4, last, len(chunk) + 8, 0, (i + 1) % 256, 0) + chunk)
@@ -208,6 +209,7 @@ class Handler(socketserver.BaseRequestHandler):
                 if kind == 18:
                     self.send(prelogin())
                 elif kind == 16:
+                    self.packet = min(PACKET, struct.unpack_from('<I', data, 8)[0] or PACKET)
                     self.send(LOGIN)
                 elif kind == 6:
                     self.send(done(0xFD, 0x20, 0, 0))
