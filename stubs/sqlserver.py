@@ -12,6 +12,7 @@ import datetime, os, re, socketserver, sqlite3, struct, sys
 
 SCHEMA = os.path.join(os.path.dirname(os.path.abspath(__file__)), '..', 'src', 'Database.sql')
 PROCEDURES = {}
+DECLARED = {}  # column name (lower case): its type in the schema
 EPOCH = datetime.datetime(1900, 1, 1)
 COLLATION = b'\x09\x04\xd0\x00\x34'
 PACKET = 4096  # the packet size before LOGIN7 asks for another
@@ -84,12 +85,8 @@ def kind_of(declared, values):
     return 'int' if isinstance(value, int) else 'float' if isinstance(value, float) else 'nvarchar'
 
 
-def result_set(db, description, rows):
-    declared = {}
-    for (name,) in db.execute("SELECT name FROM sqlite_master WHERE type IN ('table', 'view')"):
-        for column in db.execute('PRAGMA table_info("%s")' % name):
-            declared.setdefault(column[1].lower(), column[2].lower())
-    kinds = [kind_of(declared.get(d[0].lower(), ''), [r[i] for r in rows]) for i, d in enumerate(description)]
+def result_set(description, rows):
+    kinds = [kind_of(DECLARED.get(d[0].lower(), ''), [r[i] for r in rows]) for i, d in enumerate(description)]
     out = b'\x81' + struct.pack('<H', len(kinds))
     for kind, d in zip(kinds, description):
         out += struct.pack('<IH', 0, 1) + TYPES[kind][0] + b_varchar(d[0])
@@ -101,7 +98,7 @@ def result_set(db, description, rows):
 
 def run(db, sql, values, rpc=False, transaction=False):
     """Runs each statement; a result set or a row count for each, or the error."""
-    final = 0xFE if rpc else 0xFD
+    final, inner = (0xFE, 0xFF) if rpc else (0xFD, 0xFD)  # DONEPROC and DONEINPROC in an RPC
     out = b''
     try:
         if transaction:
@@ -110,9 +107,9 @@ def run(db, sql, values, rpc=False, transaction=False):
             cursor = db.execute(translate(statement), values)
             if cursor.description:
                 rows = cursor.fetchall()
-                out += result_set(db, cursor.description, rows) + done(0xFF if rpc else 0xFD, 0x11, 0xC1, len(rows))
+                out += result_set(cursor.description, rows) + done(inner, 0x11, 0xC1, len(rows))
             else:
-                out += done(0xFF if rpc else 0xFD, 0x11, 0, max(cursor.rowcount, 0))
+                out += done(inner, 0x11, 0, max(cursor.rowcount, 0))
         if transaction:
             db.execute('COMMIT')
     except Exception as e:
@@ -182,6 +179,8 @@ def prelogin():
 
 
 class Handler(socketserver.BaseRequestHandler):
+    packet = PACKET
+
     def read(self, size):
         data = b''
         while len(data) < size:
@@ -192,7 +191,7 @@ class Handler(socketserver.BaseRequestHandler):
         return data
 
     def send(self, payload):
-        size = getattr(self, 'packet', PACKET) - 8
+        size = self.packet - 8
         chunks = [payload[i:i + size] for i in range(0, len(payload), size)]
         for i, chunk in enumerate(chunks):
             last = 1 if i == len(chunks) - 1 else 0
@@ -236,6 +235,9 @@ def main():
                 PROCEDURES[procedure.group(1).lower()] = procedure.group(2)
             elif new and batch.strip():
                 db.executescript(translate(batch))
+    for (name,) in db.execute("SELECT name FROM sqlite_master WHERE type IN ('table', 'view')"):
+        for column in db.execute('PRAGMA table_info("%s")' % name):
+            DECLARED.setdefault(column[1].lower(), column[2].lower())
     db.close()
     socketserver.ThreadingTCPServer.allow_reuse_address = True
     server = socketserver.ThreadingTCPServer(('127.0.0.1', port), Handler)
