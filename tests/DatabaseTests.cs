@@ -58,6 +58,8 @@ namespace zenbeno.Tests
             Assert.Equal(0f, empty.Discount);
             Assert.False(empty.MovStock);
             Assert.Equal(DateTime.MinValue, empty.ModificationDate);
+            Article built = new Article(7, "A7", null, null, null, null, null, null, null, 0, 23, 12.5, null, false, false, false, false, false, false, null, DateTime.MinValue, DateTime.MinValue, null, null, null, 0, 0, 0, 0, 0, 0);
+            Assert.Equal(new object[] { "23", 12.5f }, new object[] { built.Taxes, built.Discount });
 
             int documentId = AddDocument("OF-7", 1, "A7");
             Execute("UPDATE Erp_Integracao_Cab SET strCliente = 'C1', strArtigo = 'A7', fltQuantidade = 4, strObservacoes = 'urgent' WHERE intId = @p0", documentId);

@@ -91,6 +91,8 @@ namespace zenbeno.Components
             this.UnitySale = UnitySale;
             this.UnityIn = UnityIn;
             this.UnityOut = UnityOut;
+            this.Taxes = Taxes.ToString();
+            this.Discount = (float)Discount;
             this.Provider = Provider;
             this.Deleted = Deleted;
             this.MovStock = MovStock;
