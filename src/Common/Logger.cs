@@ -12,6 +12,11 @@ namespace zenbeno.Common
         public static ERPService mainForm = null;
 
         /// <summary>
+        /// Held while the day file is created and appended to, so entries of two threads never collide.
+        /// </summary>
+        private static readonly object logFileLock = new object();
+
+        /// <summary>
         /// Get the open main form, if any.
         /// </summary>
         //--------------------------------------
@@ -77,17 +82,20 @@ namespace zenbeno.Common
                 // One file per local calendar day, e.g. 20240315.txt.
                 fileLogPath += DateTime.Now.ToString("yyyyMMdd") + ".txt";
 
-                // Create the file.
-                if (!System.IO.File.Exists(fileLogPath))
+                lock (logFileLock)
                 {
-                    System.IO.File.Create(fileLogPath).Dispose();
-                }
+                    // Create the file.
+                    if (!System.IO.File.Exists(fileLogPath))
+                    {
+                        System.IO.File.Create(fileLogPath).Dispose();
+                    }
 
-                using (System.IO.StreamWriter sw = System.IO.File.AppendText(fileLogPath))
-                {
-                    // The leading newline leaves a blank line before each entry.
-                    sw.WriteLine("\n" + DateTime.Now.ToString() + " - " + entryMessage + " " + message);
-                    sw.Flush();
+                    using (System.IO.StreamWriter sw = System.IO.File.AppendText(fileLogPath))
+                    {
+                        // The leading newline leaves a blank line before each entry.
+                        sw.WriteLine("\n" + DateTime.Now.ToString() + " - " + entryMessage + " " + message);
+                        sw.Flush();
+                    }
                 }
             }
             catch (Exception Ex)
@@ -108,9 +116,9 @@ namespace zenbeno.Common
         /// <param name="type">Message type.</param>
         public static void writeOnDataGridViewLog(string message, string type)
         {
-            // Nothing is shown on screen until mainForm is assigned; the file write below still
-            // happens.
-            if (mainForm != null)
+            // Nothing is shown on screen until mainForm is assigned and has its window handle, nor
+            // once it is disposed; the file write below still happens.
+            if (mainForm != null && mainForm.IsHandleCreated)
             {
                 string[] row = new string[] { DateTime.Now.ToString(), type, message };
                 // Invoke marshals the grid update onto the UI thread, so callers on background
